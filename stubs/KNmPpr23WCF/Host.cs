@@ -62,7 +62,7 @@ namespace KNmPpr23WCF
             DropSessions();
         }
 
-        private static void Serve(TcpClient client)
+        private void Serve(TcpClient client)
         {
             BufferManager buffers = BufferManager.CreateBufferManager(0, int.MaxValue);
             MessageEncoder encoder = new BinaryMessageEncodingBindingElement().CreateMessageEncoderFactory().CreateSessionEncoder();
@@ -103,6 +103,10 @@ namespace KNmPpr23WCF
             }
             catch (IOException) { }
             catch (ObjectDisposedException) { }
+            finally
+            {
+                lock (sessions) sessions.Remove(client);
+            }
         }
 
         private static int ReadSize(Stream stream)

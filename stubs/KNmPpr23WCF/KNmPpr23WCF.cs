@@ -36,7 +36,8 @@ namespace KNmPpr23WCF
         {
             lock (Database)
             {
-                using SqliteDataReader reader = Command(sql, parameters).ExecuteReader();
+                using SqliteCommand command = Command(sql, parameters);
+                using SqliteDataReader reader = command.ExecuteReader();
                 List<object> rows = new List<object>();
                 while (reader.Read())
                 {
@@ -50,14 +51,19 @@ namespace KNmPpr23WCF
 
         private static void Execute(string sql, object parameters)
         {
-            lock (Database) Command(sql, parameters).ExecuteNonQuery();
+            lock (Database)
+            {
+                using SqliteCommand command = Command(sql, parameters);
+                command.ExecuteNonQuery();
+            }
         }
 
         private static object[] Columns(string table)
         {
             lock (Database)
             {
-                using SqliteDataReader reader = Command("SELECT * FROM " + table + " LIMIT 0", null).ExecuteReader();
+                using SqliteCommand command = Command("SELECT * FROM " + table + " LIMIT 0", null);
+                using SqliteDataReader reader = command.ExecuteReader();
                 return Enumerable.Range(0, reader.FieldCount).Select(i => (object)reader.GetName(i)).ToArray();
             }
         }
