@@ -55,16 +55,9 @@ namespace KNmPpr23BD {
                 
                 return retorno;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
-                InicializaServer();
-                retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                
-                if(retorno == null){
-                    return DBNull.Value;
-                }
-                
-                return retorno;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             
             catch (Exception ex) {
@@ -492,19 +485,9 @@ namespace KNmPpr23BD {
                 
                 return (int)erg;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
-                InicializaServer();
-                
-                object[] varVBArrayIN =  (object[])pDataIN;
-                 
-                object[] vardDataOUT;
-                
-                int erg = com.EjecutarSQL(varVBArrayIN, out vardDataOUT, out pStError);
-                
-                pDataOUT = vardDataOUT;
-                
-                return (int)erg;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using KNmPpr23BD;
 using KNmPpr23WCF;
 using Xunit;
@@ -149,6 +151,28 @@ public class KNmPpr23Tests : IDisposable
     public void GenerarRMT_ReturnsTheServersCount()
     {
         Assert.Equal(3, server.GenerarRMT(new object[] { 1, 2, 3 }));
+    }
+
+    [Fact]
+    public void Timeout_AfterTheServerWrote_IsNotSentAgain()
+    {
+        Sql("CREATE TABLE Slow(Id)");
+        Sql("CREATE TABLE Filler(N)");
+        Sql("INSERT INTO Filler WITH RECURSIVE c(x) AS (SELECT 1 UNION ALL SELECT x + 1 FROM c WHERE x < 300) SELECT x FROM c");
+        Sql("CREATE TRIGGER Burn AFTER INSERT ON Slow BEGIN SELECT count(*) FROM Filler a, Filler b, Filler c; END");
+        object owner = null;
+        ShortTimeout();
+        Assert.Throws<COMException>(() => server.AS_ApplyUpdates("Slow", new object[] { new object[] { 1 } }, 0, out _, ref owner));
+        Sql("SELECT 1");
+        ShortTimeout();
+        Assert.Throws<COMException>(() => server.EjecutarSQL(new object[] { "INSERT INTO Slow VALUES (2)" }, out _, out _));
+        Assert.Equal(new object[] { new object[] { 1L }, new object[] { 2L } }, Sql("SELECT Id FROM Slow"));
+    }
+
+    private void ShortTimeout()
+    {
+        object channel = typeof(KNmPpr23).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+        ((IContextChannel)channel).OperationTimeout = TimeSpan.FromMilliseconds(100);
     }
 
     [Fact]
