@@ -502,6 +502,8 @@ namespace KNmPpr23BD {
 
             KactusDiscovery.ServiceWrapper<KNmPpr23BD.ServiceReference.IKNmPpr23WCF> wrapper = new KactusDiscovery.ServiceWrapper<KNmPpr23BD.ServiceReference.IKNmPpr23WCF>(valueA, valueB);
             
+            if (com != null)
+                ((IClientChannel)com).Abort();
             this.com = wrapper.Channel;
         }
 
