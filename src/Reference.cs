@@ -255,7 +255,7 @@ namespace KNmPpr23BD {
                 int errRes = com.ProgramLogin(varVBArrayIN, out varVBArrayOUT, out p_txtError);
                 p_data_out = varVBArrayOUT;
             
-                return (int)errRes;
+                return errRes;
             }
             catch (FaultException ex)
             {
@@ -299,7 +299,7 @@ namespace KNmPpr23BD {
                 object[] varpDataOUT;
                 int erg = com.Generic(varpDataIN, out varpDataOUT);
                 pDataOUT = varpDataOUT;
-                return (int)erg; 
+                return erg;
             }
             catch (FaultException ex)
             {
@@ -406,9 +406,7 @@ namespace KNmPpr23BD {
                 object[] varVBArrayIN =  (object[])pDataIN;
 
                 //Ejecutar el Metodo del Wcf
-                 int erg = com.GenerarRMT(varVBArrayIN);
-
-                return (int)erg;
+                return com.GenerarRMT(varVBArrayIN);
             }
             catch (FaultException ex)
             {
@@ -465,7 +463,7 @@ namespace KNmPpr23BD {
                 object[] vardDataOUT;
                 int erg = com.EjecutarSQL(varVBArrayIN, out vardDataOUT, out pStError);
                 pDataOUT = vardDataOUT;
-                return (int)erg;
+                return erg;
             }
             catch (FaultException ex)
             {
@@ -483,7 +481,7 @@ namespace KNmPpr23BD {
                 
                 pDataOUT = vardDataOUT1;
                 
-                return (int)erg;
+                return erg;
             }
             catch (TimeoutException ex)
             {
