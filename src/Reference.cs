@@ -460,9 +460,9 @@ namespace KNmPpr23BD {
             {
                  object[] varVBArrayIN =  (object[])pDataIN;
                  
-                object[] vardDataOUT;
-                int erg = com.EjecutarSQL(varVBArrayIN, out vardDataOUT, out pStError);
-                pDataOUT = vardDataOUT;
+                object[] varpDataOUT;
+                int erg = com.EjecutarSQL(varVBArrayIN, out varpDataOUT, out pStError);
+                pDataOUT = varpDataOUT;
                 return erg;
             }
             catch (FaultException ex)
@@ -475,11 +475,11 @@ namespace KNmPpr23BD {
                 
                 object[] varVBArrayIN =  (object[])pDataIN;
                  
-                object[] vardDataOUT1;
+                object[] varpDataOUT;
                 
-                int erg = com.EjecutarSQL(varVBArrayIN, out vardDataOUT1, out pStError);
+                int erg = com.EjecutarSQL(varVBArrayIN, out varpDataOUT, out pStError);
                 
-                pDataOUT = vardDataOUT1;
+                pDataOUT = varpDataOUT;
                 
                 return erg;
             }
