@@ -12,14 +12,14 @@ namespace KNmPpr23BD {
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
@@ -495,8 +495,8 @@ namespace KNmPpr23BD {
     
         public void Set_Appserver(string valueA, string valueB) {
 
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
 
             KactusDiscovery.ServiceWrapper<KNmPpr23BD.ServiceReference.IKNmPpr23WCF> wrapper = new KactusDiscovery.ServiceWrapper<KNmPpr23BD.ServiceReference.IKNmPpr23WCF>(valueA, valueB);
             
